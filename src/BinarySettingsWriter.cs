@@ -1,0 +1,270 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace App.Core
+{
+	/// <summary>
+	/// Writes the record layout BinarySettingsReader reads. Values must be written while a record
+	/// is open, since every write goes to the current one.
+	/// </summary>
+	public sealed class BinarySettingsWriter : SerializerBase
+	{
+		private struct ObjectHandle
+		{
+			public int TypeId;
+
+			public int Index;
+
+			public ObjectHandle(int typeId, int index)
+			{
+				this.TypeId = typeId;
+				this.Index = index;
+			}
+		}
+
+		private BinaryWriter writer;
+
+		private RecordWriter current;
+
+		private List<RecordWriter> openRecords = new List<RecordWriter>();
+
+		private Dictionary<object, ObjectHandle> objects = new Dictionary<object, ObjectHandle>();
+
+		public BinarySettingsWriter(Stream stream)
+		{
+			this.writer = new System.IO.BinaryWriter(stream);
+		}
+
+		/// <summary>
+		/// The index is the count before adding, so the first object gets 0. Registering the same
+		/// object twice throws, as Dictionary.Add does on a duplicate key.
+		/// </summary>
+		public void RegisterObject<T>(object value, T typeId) where T : System.IConvertible
+		{
+			int count = this.objects.Count;
+			this.objects.Add(value, new BinarySettingsWriter.ObjectHandle(typeId.ToInt32(System.Globalization.CultureInfo.CurrentCulture), count));
+		}
+
+		public void BeginRecord<T>(T recordId) where T : System.IConvertible
+		{
+			RecordWriter record = new RecordWriter(recordId.ToInt32(System.Globalization.CultureInfo.CurrentCulture));
+			if (this.current != null)
+			{
+				this.current.method_0(record);
+			}
+			this.openRecords.Add(record);
+			this.current = record;
+		}
+
+		/// <summary>
+		/// Ints and enums share WriteInt, matching ReadValue. Null and any type not listed here
+		/// write nothing.
+		/// </summary>
+		public void WriteValue(object value)
+		{
+			if (value is bool)
+			{
+				this.WriteBool((bool)value);
+				return;
+			}
+			if (!(value is int) && !(value is System.Enum))
+			{
+				if (value is uint)
+				{
+					this.WriteUInt((uint)value);
+					return;
+				}
+				if (value is long)
+				{
+					this.WriteLong((long)value);
+					return;
+				}
+				if (value is float)
+				{
+					this.WriteFloat((float)value);
+					return;
+				}
+				if (value is string)
+				{
+					this.WriteString((string)value);
+					return;
+				}
+				if (value is Float2Value)
+				{
+					this.WriteFloat2((Float2Value)value);
+					return;
+				}
+				if (value is Float3Value)
+				{
+					this.WriteFloat3((Float3Value)value);
+					return;
+				}
+				if (value is System.DateTime)
+				{
+					this.WriteDateTime((System.DateTime)value);
+					return;
+				}
+				if (value is System.Drawing.Color)
+				{
+					this.WriteColor((System.Drawing.Color)value);
+					return;
+				}
+				if (value is PackedColor)
+				{
+					this.WriteHsvColor((PackedColor)value);
+					return;
+				}
+				if (value is System.Drawing.Font)
+				{
+					this.WriteFont((System.Drawing.Font)value);
+					return;
+				}
+				if (value is System.Guid)
+				{
+					this.WriteGuid((System.Guid)value);
+					return;
+				}
+				if (value is byte[])
+				{
+					this.WriteBytes((byte[])value);
+				}
+				return;
+			}
+			this.WriteInt((int)value);
+		}
+
+		public void WriteBool(bool value)
+		{
+			this.current.method_1(value);
+		}
+
+		public void WriteInt(int value)
+		{
+			this.current.method_2(value);
+		}
+
+		public void WriteUInt(uint value)
+		{
+			this.current.method_3(value);
+		}
+
+		public void WriteLong(long value)
+		{
+			this.current.method_4(value);
+		}
+
+		public void WriteFloat(float value)
+		{
+			this.current.method_5(value);
+		}
+
+		public void WriteString(string value)
+		{
+			this.current.method_6(value);
+		}
+
+		public void WriteFloat2(Float2Value value)
+		{
+			this.current.method_5(value.Single_0);
+			this.current.method_5(value.Single_1);
+		}
+
+		public void WriteFloat3(Float3Value value)
+		{
+			this.current.method_5(value.Single_0);
+			this.current.method_5(value.Single_1);
+			this.current.method_5(value.Single_2);
+		}
+
+		/// <summary>
+		/// Split into 32-bit halves, low first, e.g. 0x100000002 writes 2 then 1.
+		/// </summary>
+		public void WriteDateTime(System.DateTime value)
+		{
+			long fileTimeUtc = value.ToFileTimeUtc();
+			int low = (int)(fileTimeUtc & 0xFFFFFFFFL);
+			int high = (int)(fileTimeUtc >> 32);
+			this.current.method_2(low);
+			this.current.method_2(high);
+		}
+
+		/// <summary>
+		/// Writes a flag, then either the name or the ARGB int, as ReadColor expects.
+		/// </summary>
+		public void WriteColor(System.Drawing.Color value)
+		{
+			bool isNamedColor = value.IsNamedColor;
+			this.WriteBool(isNamedColor);
+			if (isNamedColor)
+			{
+				this.WriteString(value.Name);
+				return;
+			}
+			this.WriteInt(value.ToArgb());
+		}
+
+		public void WriteHsvColor(PackedColor value)
+		{
+			this.WriteColor(value.ToColor());
+		}
+
+		/// <summary>
+		/// Only name and size are stored. Style and unit are not.
+		/// </summary>
+		public void WriteFont(System.Drawing.Font value)
+		{
+			this.WriteString(value.Name);
+			this.WriteFloat(value.Size);
+		}
+
+		public void WriteGuid(System.Guid value)
+		{
+			this.current.method_7(value.ToByteArray());
+		}
+
+		public void WriteBytes(byte[] value)
+		{
+			this.current.method_7(value);
+		}
+
+		/// <summary>
+		/// A non-null value must be registered, or the dictionary lookup throws
+		/// KeyNotFoundException. Null writes NullMarker and 0, keeping the 8 bytes the reader
+		/// always consumes.
+		/// </summary>
+		public void WriteObjectRef(object value)
+		{
+			if (value != null)
+			{
+				BinarySettingsWriter.ObjectHandle handle = this.objects[value];
+				this.current.method_2(handle.TypeId);
+				this.current.method_2(handle.Index);
+				return;
+			}
+			this.current.method_2(this.NullMarker);
+			this.current.method_2(0);
+		}
+
+		public void Flush()
+		{
+			this.current.method_8();
+		}
+
+		/// <summary>
+		/// The BinaryWriter is passed on only when the outermost record ends.
+		/// </summary>
+		public void EndRecord<T>(T recordId) where T : System.IConvertible
+		{
+			this.current.method_9();
+			if (this.openRecords.Count == 1)
+			{
+				this.current.method_10(this.writer);
+			}
+			this.openRecords.RemoveAt(this.openRecords.Count - 1);
+			this.current = ((this.openRecords.Count > 0) ? this.openRecords[this.openRecords.Count - 1] : null);
+		}
+	}
+}
