@@ -6,7 +6,7 @@ namespace App.Core
 	public class SettingsObject : SettingsRecordBase, IBundleHandler
 	{
 		/// <summary>
-		/// Each public property not marked NonPersistent must carry PersistIdAttribute. The hash of
+		/// Each public property not marked NonPersistent must carry SettingNameAttribute. The hash of
 		/// its name is the record id, so changing the name leaves stored data unread. A missing
 		/// record applies FallbackValue if one is present, otherwise the property keeps its value.
 		/// </summary>
@@ -17,7 +17,7 @@ namespace App.Core
 				PropertyInfo property = base.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)[i];
 				if (System.Attribute.GetCustomAttribute(property, typeof(NonPersistentAttribute)) == null)
 				{
-					PersistIdAttribute idAttribute = (PersistIdAttribute)System.Attribute.GetCustomAttribute(property, typeof(PersistIdAttribute));
+					SettingNameAttribute idAttribute = (SettingNameAttribute)System.Attribute.GetCustomAttribute(property, typeof(SettingNameAttribute));
 					int id = KeyHash.Hash(idAttribute.Name);
 					if (reader.SeekRecord(id, ReadMode.Optional))
 					{
@@ -49,7 +49,7 @@ namespace App.Core
 				PropertyInfo property = base.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)[i];
 				if (System.Attribute.GetCustomAttribute(property, typeof(NonPersistentAttribute)) == null)
 				{
-					PersistIdAttribute idAttribute = (PersistIdAttribute)System.Attribute.GetCustomAttribute(property, typeof(PersistIdAttribute));
+					SettingNameAttribute idAttribute = (SettingNameAttribute)System.Attribute.GetCustomAttribute(property, typeof(SettingNameAttribute));
 					int id = KeyHash.Hash(idAttribute.Name);
                     using (RecordScope.BeginWrite(writer, id))
                     {

@@ -64,7 +64,7 @@ namespace App.Core
             return new TimeSpan(num);
         }
         
-        public Point3D ReadPoint3D(IConfigStore store, string key, Point3D defaultValue)
+        public Float3Value ReadPoint3D(IConfigStore store, string key, Float3Value defaultValue)
         {
             string arg = ReadString(store, key);
             try
@@ -73,7 +73,7 @@ namespace App.Core
                 // gives (1, 2.5, 3). Extra parts are ignored; fewer than three, or a missing
                 // value, ends in the catch and returns the default.
                 List<float> source = arg.Split(new char[] { ';' }).Select(new Func<string, float>(float.Parse) ).ToList<float>();
-                return new Point3D(source[0], source[1], source[2]);
+                return new Float3Value(source[0], source[1], source[2]);
             }
             catch (Exception) { return defaultValue; }
         }

@@ -39,8 +39,8 @@ namespace App.Core
 		}
 
 		/// <summary>
-		/// A tag byte precedes each value. The Write* methods hard-code these numbers (String = 1
-		/// through Bytes = 7), so reordering breaks the wire format.
+		/// A tag byte precedes each value, and a byte array's length follows its tag. The writes
+		/// hard-code these numbers (Null = 0 through Bytes = 7), so reordering breaks the wire format.
 		/// </summary>
 		private enum ValueTag
 		{
@@ -307,6 +307,10 @@ namespace App.Core
 			{
 				WriteBytes((byte[])value, writer);
 			}
+			else if (value == null)
+			{
+				writer.Write((byte)0);
+			}
 		}
 
 		private object ReadValue(BinaryReader reader)
@@ -332,6 +336,9 @@ namespace App.Core
 
 				case ValueTag.Float:
 					return reader.ReadSingle();
+
+				case ValueTag.Bytes:
+					return reader.ReadBytes(reader.ReadInt32());
 
 				// Tags without a case, Null among them, yield null and consume no further bytes.
 				default:
@@ -399,6 +406,7 @@ namespace App.Core
 		private void WriteBytes(byte[] value, BinaryWriter writer)
 		{
 			writer.Write((byte)7);
+			writer.Write(value.Length);
 			writer.Write(value);
 		}
 

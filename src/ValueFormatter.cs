@@ -1,0 +1,23 @@
+using System.ComponentModel;
+using System.Reflection;
+
+namespace App.Core
+{
+	public static class ValueFormatter
+	{
+		/// <summary>
+		/// Gives the Description of the enum member that value names, the text that
+		/// SettingsReader.ReadEnum matches, or empty text for a member without one.
+		/// </summary>
+		public static string smethod_0<T>(T value)
+		{
+			FieldInfo field = typeof(T).GetField(value.ToString());
+			object[] attributes = field.GetCustomAttributes(typeof(DescriptionAttribute), false);
+			if (attributes.Length != 0)
+			{
+				return ((DescriptionAttribute)attributes[0]).Description;
+			}
+			return "";
+		}
+	}
+}
