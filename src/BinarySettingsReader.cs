@@ -124,7 +124,7 @@ public sealed class BinarySettingsReader : SerializerBase {
 														if (type == typeof(Guid)) {
 															result = this.ReadGuid();
 														} else {
-															result = null;
+															result = type == typeof(byte[]) ? this.ReadBytes(this.ReadInt()) : null;
 														}
 													}
 												}

@@ -129,6 +129,7 @@ namespace App.Core
 				}
 				if (value is byte[])
 				{
+					this.WriteInt(((byte[])value).Length);
 					this.WriteBytes((byte[])value);
 				}
 				return;

@@ -87,7 +87,7 @@ namespace App.Core
 		}
 
 		/// <summary>
-		/// amount is not clamped. Channel results above 1 are capped at 255 by ToByte.
+		/// amount is not clamped. ToByte caps channel results above 1 at 255 and below 0 at 0.
 		/// </summary>
 		public static PackedColor Lerp(PackedColor from, PackedColor to, float amount)
 		{
@@ -133,14 +133,15 @@ namespace App.Core
 		}
 
 		/// <summary>
-		/// Rounds half up, so 0.5 gives 128. Inputs above 1 clamp to 255, so 1.2 gives 255.
+		/// Rounds half up, so 0.5 gives 128. Inputs above 1 clamp to 255, so 1.2 gives 255, and
+		/// inputs below 0 clamp to 0.
 		/// </summary>
 		private static uint ToByte(float value)
 		{
-			var num = (uint)((value * 255f) + 0.5f);
-			num = Math.Min(Math.Max(num, 0u), 255u);
+			var num = (int)((value * 255f) + 0.5f);
+			num = Math.Min(Math.Max(num, 0), 255);
 
-			return num;
+			return (uint)num;
 		}
 
 		private static float ToFloat(uint value)

@@ -307,7 +307,7 @@ namespace App.Core
 			{
 				WriteBytes((byte[])value, writer);
 			}
-			else if (value == null)
+			else
 			{
 				writer.Write((byte)0);
 			}

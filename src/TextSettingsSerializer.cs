@@ -92,7 +92,7 @@ namespace App.Core
 				object target;
 				string propertyName;
 				object obj = target = this.ResolveTarget(path, root, out propertyName);
-				PropertyInfo property = obj.GetType().GetProperty(propertyName);
+				PropertyInfo property = obj != null ? obj.GetType().GetProperty(propertyName) : null;
 				if (property != null && property.CanWrite)
 				{
 					object value = this.ParseValue(property.PropertyType, text);
@@ -106,7 +106,8 @@ namespace App.Core
 
 		/// <summary>
 		/// Walks one '/' segment at a time, e.g. "A/B/C" resolves to property C on A.B. Any null
-		/// node on the way is created with its parameterless constructor and stored.
+		/// node on the way is created with its parameterless constructor and stored. An unknown
+		/// segment resolves to null.
 		/// </summary>
 		private object ResolveTarget(string path, object target, out string propertyName)
 		{
@@ -120,6 +121,11 @@ namespace App.Core
 				return target;
 			}
 			PropertyInfo property = target.GetType().GetProperty(head);
+			if (property == null)
+			{
+				propertyName = null;
+				return null;
+			}
 			object child = property.GetValue(target);
 			if (child == null)
 			{
@@ -137,7 +143,7 @@ namespace App.Core
 				Color color = (Color)value;
 				return this.FormatColor(color);
 			}
-			return result.ToString();
+			return result != null ? result.ToString() : "";
 		}
 
 		/// <summary>
@@ -206,11 +212,12 @@ namespace App.Core
 								Color color = Color.FromName(parts[0]);
 								return color;
 							}
-							if (parts.Length == 4)
+							int alpha, red, green, blue;
+							if (parts.Length == 4 && int.TryParse(parts[3], out alpha) && int.TryParse(parts[0], out red) && int.TryParse(parts[1], out green) && int.TryParse(parts[2], out blue))
 							{
 								// Alpha is the fourth field in the text but the first argument to
 								// FromArgb.
-								Color color2 = Color.FromArgb(int.Parse(parts[3]), int.Parse(parts[0]), int.Parse(parts[1]), int.Parse(parts[2]));
+								Color color2 = Color.FromArgb(alpha, red, green, blue);
 								return color2;
 							}
 						}

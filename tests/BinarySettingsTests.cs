@@ -72,7 +72,7 @@ public class BinarySettingsTests
 		{
 			true, 7, 8u, 9L, 1.5f, "text", new Float2Value(1, 2), new Float3Value(1, 2, 3),
 			new DateTime(2026, 12, 14, 1, 2, 3, DateTimeKind.Utc), Color.Red, Color.FromArgb(40, 10, 20, 30),
-			new PackedColor(0.2f, 0.4f, 0.6f), new Font(FontFamily.GenericSansSerif, 12f), Guid.NewGuid()
+			new PackedColor(0.2f, 0.4f, 0.6f), new Font(FontFamily.GenericSansSerif, 12f), new byte[] { 4, 5 }, Guid.NewGuid()
 		};
 		BinarySettingsReader reader = Write(writer =>
 		{

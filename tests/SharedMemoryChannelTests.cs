@@ -21,7 +21,7 @@ public class SharedMemoryChannelTests
 					client.Stop();
 					received[round] = client.Read();
 					client.Start();
-					client.Write("reply", round);
+					client.Write("reply", 2.5, round);
 				}
 			});
 			thread.Start();
@@ -30,7 +30,7 @@ public class SharedMemoryChannelTests
 				server.Start();
 				server.Write(message);
 				server.Stop();
-				Assert.Equal(new object[] { "reply", round }, server.Read());
+				Assert.Equal(new object[] { "reply", null, round }, server.Read());
 			}
 			thread.Join();
 		}

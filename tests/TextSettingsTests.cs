@@ -42,9 +42,10 @@ public class TextSettingsTests
 	}
 
 	[Fact]
-	public void LinesWithoutOrWithTwoEqualsAreIgnored()
+	public void UnknownOrMalformedLinesAreIgnoredAndNullsWritten()
 	{
-		string text = string.Join(Environment.NewLine, "On=True", "Ratio", "Display/Scale=3=4", "Display/Back=Red");
+		Assert.Contains("Display=" + Environment.NewLine, new TextSettingsSerializer().Serialize(new Root()));
+		string text = string.Join(Environment.NewLine, "On=True", "Ratio", "Display/Scale=3=4", "Missing/Scale=1", "Display/Back=Red");
 		Root loaded = new TextSettingsSerializer().Deserialize<Root>(text);
 		Assert.True(loaded.On);
 		Assert.Equal(0f, loaded.Ratio);
