@@ -53,7 +53,7 @@ namespace App.Core
 			RecordWriter record = new RecordWriter(recordId.ToInt32(System.Globalization.CultureInfo.CurrentCulture));
 			if (this.current != null)
 			{
-				this.current.method_0(record);
+				this.current.AddChild(record);
 			}
 			this.openRecords.Add(record);
 			this.current = record;
@@ -139,45 +139,45 @@ namespace App.Core
 
 		public void WriteBool(bool value)
 		{
-			this.current.method_1(value);
+			this.current.WriteBool(value);
 		}
 
 		public void WriteInt(int value)
 		{
-			this.current.method_2(value);
+			this.current.WriteInt(value);
 		}
 
 		public void WriteUInt(uint value)
 		{
-			this.current.method_3(value);
+			this.current.WriteUInt(value);
 		}
 
 		public void WriteLong(long value)
 		{
-			this.current.method_4(value);
+			this.current.WriteLong(value);
 		}
 
 		public void WriteFloat(float value)
 		{
-			this.current.method_5(value);
+			this.current.WriteFloat(value);
 		}
 
 		public void WriteString(string value)
 		{
-			this.current.method_6(value);
+			this.current.WriteString(value);
 		}
 
 		public void WriteFloat2(Float2Value value)
 		{
-			this.current.method_5(value.Single_0);
-			this.current.method_5(value.Single_1);
+			this.current.WriteFloat(value.Single_0);
+			this.current.WriteFloat(value.Single_1);
 		}
 
 		public void WriteFloat3(Float3Value value)
 		{
-			this.current.method_5(value.Single_0);
-			this.current.method_5(value.Single_1);
-			this.current.method_5(value.Single_2);
+			this.current.WriteFloat(value.Single_0);
+			this.current.WriteFloat(value.Single_1);
+			this.current.WriteFloat(value.Single_2);
 		}
 
 		/// <summary>
@@ -188,8 +188,8 @@ namespace App.Core
 			long fileTimeUtc = value.ToFileTimeUtc();
 			int low = (int)(fileTimeUtc & 0xFFFFFFFFL);
 			int high = (int)(fileTimeUtc >> 32);
-			this.current.method_2(low);
-			this.current.method_2(high);
+			this.current.WriteInt(low);
+			this.current.WriteInt(high);
 		}
 
 		/// <summary>
@@ -223,12 +223,12 @@ namespace App.Core
 
 		public void WriteGuid(System.Guid value)
 		{
-			this.current.method_7(value.ToByteArray());
+			this.current.WriteBytes(value.ToByteArray());
 		}
 
 		public void WriteBytes(byte[] value)
 		{
-			this.current.method_7(value);
+			this.current.WriteBytes(value);
 		}
 
 		/// <summary>
@@ -241,17 +241,17 @@ namespace App.Core
 			if (value != null)
 			{
 				BinarySettingsWriter.ObjectHandle handle = this.objects[value];
-				this.current.method_2(handle.TypeId);
-				this.current.method_2(handle.Index);
+				this.current.WriteInt(handle.TypeId);
+				this.current.WriteInt(handle.Index);
 				return;
 			}
-			this.current.method_2(this.NullMarker);
-			this.current.method_2(0);
+			this.current.WriteInt(this.NullMarker);
+			this.current.WriteInt(0);
 		}
 
 		public void Flush()
 		{
-			this.current.method_8();
+			this.current.Flush();
 		}
 
 		/// <summary>
@@ -259,10 +259,10 @@ namespace App.Core
 		/// </summary>
 		public void EndRecord<T>(T recordId) where T : System.IConvertible
 		{
-			this.current.method_9();
+			this.current.End();
 			if (this.openRecords.Count == 1)
 			{
-				this.current.method_10(this.writer);
+				this.current.WriteTo(this.writer);
 			}
 			this.openRecords.RemoveAt(this.openRecords.Count - 1);
 			this.current = ((this.openRecords.Count > 0) ? this.openRecords[this.openRecords.Count - 1] : null);

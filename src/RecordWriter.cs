@@ -23,32 +23,32 @@ namespace App.Core
 		/// Begins child inside this record. Nothing is written here while the child is open, so
 		/// appending it when it ends puts it where it was begun.
 		/// </summary>
-		public void method_0(RecordWriter child)
+		public void AddChild(RecordWriter child)
 		{
 			child.parent = this;
 		}
 
-		public void method_1(bool value)
+		public void WriteBool(bool value)
 		{
 			this.writer.Write(value);
 		}
 
-		public void method_2(int value)
+		public void WriteInt(int value)
 		{
 			this.writer.Write(value);
 		}
 
-		public void method_3(uint value)
+		public void WriteUInt(uint value)
 		{
 			this.writer.Write(value);
 		}
 
-		public void method_4(long value)
+		public void WriteLong(long value)
 		{
 			this.writer.Write(value);
 		}
 
-		public void method_5(float value)
+		public void WriteFloat(float value)
 		{
 			this.writer.Write(value);
 		}
@@ -56,7 +56,7 @@ namespace App.Core
 		/// <summary>
 		/// The byte count of the length-prefixed string comes first, as ReadString expects.
 		/// </summary>
-		public void method_6(string value)
+		public void WriteString(string value)
 		{
 			MemoryStream text = new MemoryStream();
 			new BinaryWriter(text).Write(value);
@@ -64,12 +64,12 @@ namespace App.Core
 			this.writer.Write(text.ToArray());
 		}
 
-		public void method_7(byte[] value)
+		public void WriteBytes(byte[] value)
 		{
 			this.writer.Write(value);
 		}
 
-		public void method_8()
+		public void Flush()
 		{
 			this.writer.Flush();
 		}
@@ -77,17 +77,17 @@ namespace App.Core
 		/// <summary>
 		/// Ends the record. A nested one hands its header and payload to its parent.
 		/// </summary>
-		public void method_9()
+		public void End()
 		{
-			this.method_8();
+			this.Flush();
 			this.RemainingBytes = (int)this.payload.Length;
 			if (this.parent != null)
 			{
-				this.method_10(this.parent.writer);
+				this.WriteTo(this.parent.writer);
 			}
 		}
 
-		public void method_10(BinaryWriter output)
+		public void WriteTo(BinaryWriter output)
 		{
 			output.Write(RecordBase.Signature);
 			output.Write(this.RecordId);
