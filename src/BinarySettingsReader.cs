@@ -197,15 +197,15 @@ public sealed class BinarySettingsReader : SerializerBase {
 	}
 	public Float2Value ReadFloat2() {
 		return new Float2Value {
-			Single_0 = this.ReadFloat(),
-			Single_1 = this.ReadFloat()
+			X = this.ReadFloat(),
+			Y = this.ReadFloat()
 		};
 	}
 	public Float3Value ReadFloat3() {
 		return new Float3Value {
-			Single_0 = this.ReadFloat(),
-			Single_1 = this.ReadFloat(),
-			Single_2 = this.ReadFloat()
+			X = this.ReadFloat(),
+			Y = this.ReadFloat(),
+			Z = this.ReadFloat()
 		};
 	}
 	/// <summary>

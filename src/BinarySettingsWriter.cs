@@ -169,15 +169,15 @@ namespace App.Core
 
 		public void WriteFloat2(Float2Value value)
 		{
-			this.current.WriteFloat(value.Single_0);
-			this.current.WriteFloat(value.Single_1);
+			this.current.WriteFloat(value.X);
+			this.current.WriteFloat(value.Y);
 		}
 
 		public void WriteFloat3(Float3Value value)
 		{
-			this.current.WriteFloat(value.Single_0);
-			this.current.WriteFloat(value.Single_1);
-			this.current.WriteFloat(value.Single_2);
+			this.current.WriteFloat(value.X);
+			this.current.WriteFloat(value.Y);
+			this.current.WriteFloat(value.Z);
 		}
 
 		/// <summary>

@@ -7,14 +7,14 @@ namespace App.Core
 	/// </summary>
 	public struct Float2Value
 	{
-		public float Single_0;
+		public float X;
 
-		public float Single_1;
+		public float Y;
 
 		public Float2Value(float x, float y)
 		{
-			this.Single_0 = x;
-			this.Single_1 = y;
+			this.X = x;
+			this.Y = y;
 		}
 
 		public Float2Value(Point point) : this(point.X, point.Y)
@@ -25,19 +25,9 @@ namespace App.Core
 		{
 		}
 
-		public float X
-		{
-			get { return this.Single_0; }
-		}
-
-		public float Y
-		{
-			get { return this.Single_1; }
-		}
-
 		public PointF ToPointF()
 		{
-			return new PointF(this.Single_0, this.Single_1);
+			return new PointF(this.X, this.Y);
 		}
 
 		public static Float2Value Add(Float2Value first, Float2Value second)

@@ -2,17 +2,17 @@ namespace App.Core
 {
 	public struct Float3Value
 	{
-		public float Single_0;
+		public float X;
 
-		public float Single_1;
+		public float Y;
 
-		public float Single_2;
+		public float Z;
 
 		public Float3Value(float x, float y, float z)
 		{
-			this.Single_0 = x;
-			this.Single_1 = y;
-			this.Single_2 = z;
+			this.X = x;
+			this.Y = y;
+			this.Z = z;
 		}
 	}
 }

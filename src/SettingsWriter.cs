@@ -43,7 +43,7 @@ public class SettingsWriter {
 	}
 
 	public void WriteFloat3(IConfigStore store, string key, Float3Value value) {
-		this.WriteRaw(store, key, string.Format("{0};{1};{2}", value.Single_0, value.Single_1, value.Single_2));
+		this.WriteRaw(store, key, string.Format("{0};{1};{2}", value.X, value.Y, value.Z));
 	}
 
 	public void WriteHsvColor(IConfigStore store, string key, PackedColor value) {
