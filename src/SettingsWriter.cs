@@ -58,7 +58,7 @@ public class SettingsWriter {
 	}
 
 	public void WriteFormatted<T>(IConfigStore store, string key, T value) where T : struct, IConvertible {
-		string text = ValueFormatter.smethod_0<T>(value);
+		string text = ValueFormatter.GetDescription<T>(value);
 		this.WriteRaw(store, key, text);
 	}
 }

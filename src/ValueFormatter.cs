@@ -9,7 +9,7 @@ namespace App.Core
 		/// Gives the Description of the enum member that value names, the text that
 		/// SettingsReader.ReadEnum matches, or empty text for a member without one.
 		/// </summary>
-		public static string smethod_0<T>(T value)
+		public static string GetDescription<T>(T value)
 		{
 			FieldInfo field = typeof(T).GetField(value.ToString());
 			object[] attributes = field.GetCustomAttributes(typeof(DescriptionAttribute), false);
