@@ -14,13 +14,7 @@ namespace App.Core
 		/// </summary>
 		public static int ToPackedArgb(this Color color)
 		{
-			var num = color.A << 24;
-			var num2 = color.B << 16;
-			var num3 = color.G << 8;
-			var r = color.R;
-			var num4 = num + num2 + num3 + r;
-
-			return num4;
+			return (color.A << 24) + (color.B << 16) + (color.G << 8) + color.R;
 		}
 	}
 }

@@ -148,10 +148,10 @@ namespace App.Core
 		/// </summary>
 		public FloatRect Resize(float? width, float? height, ResizeAnchors anchors)
 		{
-			var flag = width.HasValue && Size.X != (double)width;
-			var flag2 = height.HasValue && Size.Y != (double)height;
+			var widthChanged = width.HasValue && Size.X != width;
+			var heightChanged = height.HasValue && Size.Y != height;
 
-			if (!flag && !flag2)
+			if (!widthChanged && !heightChanged)
 			{
 				return new FloatRect(this);
 			}
@@ -161,39 +161,39 @@ namespace App.Core
 			var right = BottomRight.X;
 			var bottom = BottomRight.Y;
 
-			if (flag)
+			if (widthChanged)
 			{
-				var num = width.Value - Size.X;
-				var num2 = (anchors & (ResizeAnchors.Left | ResizeAnchors.Right)) == (ResizeAnchors.Left | ResizeAnchors.Right)
-					? num / 2f
-					: num;
+				var widthChange = width.Value - Size.X;
+				var horizontalShift = (anchors & (ResizeAnchors.Left | ResizeAnchors.Right)) == (ResizeAnchors.Left | ResizeAnchors.Right)
+					? widthChange / 2f
+					: widthChange;
 
 				if ((anchors & ResizeAnchors.Left) != 0)
 				{
-					left -= num2;
+					left -= horizontalShift;
 				}
 
 				if ((anchors & ResizeAnchors.Right) != 0)
 				{
-					right += num2;
+					right += horizontalShift;
 				}
 			}
 
-			if (flag2)
+			if (heightChanged)
 			{
-				var num = height.Value - Size.Y;
-				var num3 = (anchors & (ResizeAnchors.Top | ResizeAnchors.Bottom)) == (ResizeAnchors.Top | ResizeAnchors.Bottom)
-					? num / 2f
-					: num;
+				var heightChange = height.Value - Size.Y;
+				var verticalShift = (anchors & (ResizeAnchors.Top | ResizeAnchors.Bottom)) == (ResizeAnchors.Top | ResizeAnchors.Bottom)
+					? heightChange / 2f
+					: heightChange;
 
 				if ((anchors & ResizeAnchors.Top) != 0)
 				{
-					top -= num3;
+					top -= verticalShift;
 				}
 
 				if ((anchors & ResizeAnchors.Bottom) != 0)
 				{
-					bottom += num3;
+					bottom += verticalShift;
 				}
 			}
 

@@ -15,16 +15,16 @@ namespace App.Core
 			ScreenPoints = new List<PointF>();
 
 			// Tangents become dy/dx slopes, so a tangent with X = 0 gives an infinite slope.
-			var num = startTangent.Y / startTangent.X;
-			var num2 = endTangent.Y / endTangent.X;
+			var startSlope = startTangent.Y / startTangent.X;
+			var endSlope = endTangent.Y / endTangent.X;
 			// count must be at least 2. A count of 1 gives a single NaN point, and 0 or less gives
 			// empty lists.
-			var num3 = 1f / (count - 1);
+			var step = 1f / (count - 1);
 
 			for (var i = 0; i < count; i++)
 			{
-				var t = num3 * i;
-				var point = Interpolate(t, start, end, num, num2);
+				var t = step * i;
+				var point = Interpolate(t, start, end, startSlope, endSlope);
 
 				Points.Add(point);
 				ScreenPoints.Add(point.ToPointF());
@@ -45,17 +45,14 @@ namespace App.Core
 			endSlope *= end.X - start.X;
 
 			// This equals t, except when start.X == end.X, which gives NaN.
-			var num = (x - start.X) / (end.X - start.X);
+			var u = (x - start.X) / (end.X - start.X);
 			// Cubic Hermite coefficients. At t = 0, y is start.Y; at t = 1, the four terms sum to
 			// end.Y.
-			var num2 = (endSlope - (2f * end.Y)) + startSlope + (2f * start.Y);
-			var num3 = (3f * end.Y) - endSlope - (2f * startSlope) - (3f * start.Y);
-			var num4 = startSlope;
-			var y0 = start.Y;
-			var y = (num2 * num * num * num) + (num3 * num * num) + (num4 * num) + y0;
-			var result = new Float2Value(x, y);
+			var cubic = (endSlope - (2f * end.Y)) + startSlope + (2f * start.Y);
+			var quadratic = (3f * end.Y) - endSlope - (2f * startSlope) - (3f * start.Y);
+			var y = (cubic * u * u * u) + (quadratic * u * u) + (startSlope * u) + start.Y;
 
-			return result;
+			return new Float2Value(x, y);
 		}
 	}
 }

@@ -3,10 +3,6 @@ namespace App.Core
 	using System;
 	using System.Drawing;
 
-	#region
-
-	#endregion
-
 	/// <summary>
 	/// Red is in bits 0-7, green in 8-15 and blue in 16-23, and the constructors leave the top byte
 	/// zero. Channels are exposed as 0..1 floats.
@@ -42,19 +38,19 @@ namespace App.Core
 			get { return ToFloat(packedValue & 255u); }
 			// The mask clears only the red byte before the new value is OR-ed in. The G and B
 			// setters do the same for their bytes.
-			set { packedValue = (packedValue & 4294967040u) | ToByte(value); }
+			set { packedValue = (packedValue & 0xFFFFFF00u) | ToByte(value); }
 		}
 
 		public float G
 		{
 			get { return ToFloat((packedValue >> 8) & 255u); }
-			set { packedValue = (packedValue & 4294902015u) | (ToByte(value) << 8); }
+			set { packedValue = (packedValue & 0xFFFF00FFu) | (ToByte(value) << 8); }
 		}
 
 		public float B
 		{
 			get { return ToFloat((packedValue >> 16) & 255u); }
-			set { packedValue = (packedValue & 4278255615u) | (ToByte(value) << 16); }
+			set { packedValue = (packedValue & 0xFF00FFFFu) | (ToByte(value) << 16); }
 		}
 
 		public float Luminance
@@ -75,10 +71,7 @@ namespace App.Core
 
 		public string ToHtml()
 		{
-			var color = ToColor();
-			var result = ColorTranslator.ToHtml(color);
-
-			return result;
+			return ColorTranslator.ToHtml(ToColor());
 		}
 
 		public uint GetPackedValue()
@@ -91,18 +84,11 @@ namespace App.Core
 		/// </summary>
 		public static PackedColor Lerp(PackedColor from, PackedColor to, float amount)
 		{
-			var r1 = from.R;
-			var g1 = from.G;
-			var b1 = from.B;
-			var r2 = to.R;
-			var g2 = to.G;
-			var b2 = to.B;
-			var r = (r1 * (1f - amount)) + (r2 * amount);
-			var g = (g1 * (1f - amount)) + (g2 * amount);
-			var b = (b1 * (1f - amount)) + (b2 * amount);
-			var result = new PackedColor(r, g, b);
+			var r = (from.R * (1f - amount)) + (to.R * amount);
+			var g = (from.G * (1f - amount)) + (to.G * amount);
+			var b = (from.B * (1f - amount)) + (to.B * amount);
 
-			return result;
+			return new PackedColor(r, g, b);
 		}
 
 		public override bool Equals(object other)
@@ -138,10 +124,9 @@ namespace App.Core
 		/// </summary>
 		private static uint ToByte(float value)
 		{
-			var num = (int)((value * 255f) + 0.5f);
-			num = Math.Min(Math.Max(num, 0), 255);
+			var rounded = (int)((value * 255f) + 0.5f);
 
-			return (uint)num;
+			return (uint)Math.Min(Math.Max(rounded, 0), 255);
 		}
 
 		private static float ToFloat(uint value)

@@ -24,8 +24,7 @@ namespace App.Core
         {
             try
             {
-                var result = Process.Start(fileName, arguments);
-                return result;
+                return Process.Start(fileName, arguments);
             }
             catch (Exception)
             {
