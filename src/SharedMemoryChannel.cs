@@ -39,8 +39,8 @@ namespace App.Core
 		}
 
 		/// <summary>
-		/// A tag byte precedes each value, and a byte array's length follows its tag. The writes
-		/// hard-code these numbers (Null = 0 through Bytes = 7), so reordering breaks the wire format.
+		/// A tag byte precedes each value, and a byte array's length follows its tag. The tags are
+		/// written as these numbers (Null = 0 through Bytes = 7), so reordering breaks the wire format.
 		/// </summary>
 		private enum ValueTag
 		{
@@ -54,7 +54,7 @@ namespace App.Core
 			Bytes
 		}
 
-		public const int DefaultSize = 262144 + 1024;
+		public const int DefaultSize = BaseSize + 1024;
 
 		public const int BaseSize = 262144;
 
@@ -151,17 +151,13 @@ namespace App.Core
 
 		public object[] Read(string name = "")
 		{
-			var array = Receive();
+			var binaryReader = new BinaryReader(new MemoryStream(Receive()));
 
-			var stream = new MemoryStream(array);
-
-			var binaryReader = new BinaryReader(stream);
-
-			var num = binaryReader.ReadInt32();
+			var count = binaryReader.ReadInt32();
 
 			var list = new List<object>();
 
-			for (var i = 0; i < num; i++)
+			for (var i = 0; i < count; i++)
 			{
 				list.Add(ReadValue(binaryReader));
 			}
@@ -191,9 +187,9 @@ namespace App.Core
 				viewStream.Position = 0L;
 				// Skips the state byte.
 				viewStream.ReadByte();
-				var num = ReadLength();
-				var array = new byte[num];
-				viewStream.Read(array, 0, num);
+				var length = ReadLength();
+				var array = new byte[length];
+				viewStream.Read(array, 0, length);
 				// Rewinds so the new state overwrites offset 0.
 				viewStream.Position = 0L;
 
@@ -260,9 +256,7 @@ namespace App.Core
 				using (AcquireLock())
 				{
 					viewStream.Position = 0L;
-					var num = viewStream.ReadByte();
-
-					return (ChannelState)num;
+					return (ChannelState)viewStream.ReadByte();
 				}
 			}
 		}
@@ -309,7 +303,7 @@ namespace App.Core
 			}
 			else
 			{
-				writer.Write((byte)0);
+				writer.Write((byte)ValueTag.Null);
 			}
 		}
 
@@ -348,37 +342,37 @@ namespace App.Core
 
 		private void WriteString(string value, BinaryWriter writer)
 		{
-			writer.Write((byte)1);
+			writer.Write((byte)ValueTag.String);
 			writer.Write(value);
 		}
 
 		private void WriteBool(bool value, BinaryWriter writer)
 		{
-			writer.Write((byte)2);
+			writer.Write((byte)ValueTag.Bool);
 			writer.Write(value);
 		}
 
 		private void WriteInt(int value, BinaryWriter writer)
 		{
-			writer.Write((byte)3);
+			writer.Write((byte)ValueTag.Int);
 			writer.Write(value);
 		}
 
 		private void WriteUInt(uint value, BinaryWriter writer)
 		{
-			writer.Write((byte)4);
+			writer.Write((byte)ValueTag.UInt);
 			writer.Write(value);
 		}
 
 		private void WriteLong(long value, BinaryWriter writer)
 		{
-			writer.Write((byte)5);
+			writer.Write((byte)ValueTag.Long);
 			writer.Write(value);
 		}
 
 		private void WriteFloat(float value, BinaryWriter writer)
 		{
-			writer.Write((byte)6);
+			writer.Write((byte)ValueTag.Float);
 			writer.Write(value);
 		}
 
@@ -405,27 +399,24 @@ namespace App.Core
 
 		private void WriteBytes(byte[] value, BinaryWriter writer)
 		{
-			writer.Write((byte)7);
+			writer.Write((byte)ValueTag.Bytes);
 			writer.Write(value.Length);
 			writer.Write(value);
 		}
 
 		private int ReadShort()
 		{
-			var num = viewStream.ReadByte();
-			var num2 = viewStream.ReadByte();
-			var num3 = num + (num2 * 256);
+			var low = viewStream.ReadByte();
+			var high = viewStream.ReadByte();
 
-			return num3;
+			return low + (high * 256);
 		}
 
 		private int ReadLength()
 		{
 			var buffer = new byte[4];
 			viewStream.Read(buffer, 0, 4);
-			var num = BitConverter.ToInt32(buffer, 0);
-
-			return num;
+			return BitConverter.ToInt32(buffer, 0);
 		}
 
 		private MutexLock AcquireLock()

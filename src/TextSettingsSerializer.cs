@@ -36,7 +36,7 @@ namespace App.Core
 		/// </summary>
 		public T Deserialize<T>(string text) where T : ISettingsNode, new()
 		{
-			T result = System.Activator.CreateInstance<T>();
+			T result = Activator.CreateInstance<T>();
 			foreach (string line in text.Split(new string[]
 			{
 				Environment.NewLine
@@ -89,10 +89,9 @@ namespace App.Core
 			{
 				string path = parts[0];
 				string text = parts[1];
-				object target;
 				string propertyName;
-				object obj = target = this.ResolveTarget(path, root, out propertyName);
-				PropertyInfo property = obj != null ? obj.GetType().GetProperty(propertyName) : null;
+				object target = this.ResolveTarget(path, root, out propertyName);
+				PropertyInfo property = target != null ? target.GetType().GetProperty(propertyName) : null;
 				if (property != null && property.CanWrite)
 				{
 					object value = this.ParseValue(property.PropertyType, text);
@@ -115,7 +114,7 @@ namespace App.Core
 			{
 				'/'
 			}, 2)[0];
-			if (!(head != path))
+			if (head == path)
 			{
 				propertyName = path;
 				return target;
@@ -129,7 +128,7 @@ namespace App.Core
 			object child = property.GetValue(target);
 			if (child == null)
 			{
-				child = System.Activator.CreateInstance(property.PropertyType);
+				child = Activator.CreateInstance(property.PropertyType);
 				property.SetValue(target, child);
 			}
 			return this.ResolveTarget(path.Substring(head.Length + 1), child, out propertyName);
@@ -137,13 +136,11 @@ namespace App.Core
 
 		private string FormatValue(object value)
 		{
-			object result;
-			if ((result = value) is Color)
+			if (value is Color)
 			{
-				Color color = (Color)value;
-				return this.FormatColor(color);
+				return this.FormatColor((Color)value);
 			}
-			return result != null ? result.ToString() : "";
+			return value != null ? value.ToString() : "";
 		}
 
 		/// <summary>
@@ -154,13 +151,7 @@ namespace App.Core
 		{
 			if (!color.IsNamedColor)
 			{
-				return string.Format("{0},{1},{2},{3}", new object[]
-				{
-					color.R,
-					color.G,
-					color.B,
-					color.A
-				});
+				return string.Format("{0},{1},{2},{3}", color.R, color.G, color.B, color.A);
 			}
 			return color.Name;
 		}
@@ -209,16 +200,14 @@ namespace App.Core
 							});
 							if (parts.Length == 1)
 							{
-								Color color = Color.FromName(parts[0]);
-								return color;
+								return Color.FromName(parts[0]);
 							}
 							int alpha, red, green, blue;
 							if (parts.Length == 4 && int.TryParse(parts[3], out alpha) && int.TryParse(parts[0], out red) && int.TryParse(parts[1], out green) && int.TryParse(parts[2], out blue))
 							{
 								// Alpha is the fourth field in the text but the first argument to
 								// FromArgb.
-								Color color2 = Color.FromArgb(alpha, red, green, blue);
-								return color2;
+								return Color.FromArgb(alpha, red, green, blue);
 							}
 						}
 					}
