@@ -22,7 +22,7 @@ public sealed class BinarySettingsReader : SerializerBase {
 	private BinaryReader reader;
 	private StoredRecord current;
 	private List<StoredRecord> openRecords = new List<StoredRecord>();
-	private List<BinarySettingsReader.ObjectReference> objects = new List<BinarySettingsReader.ObjectReference>();
+	private List<ObjectReference> objects = new List<ObjectReference>();
 
 	public BinarySettingsReader(Stream stream) {
 		this.reader = new BinaryReader(stream);
@@ -33,7 +33,7 @@ public sealed class BinarySettingsReader : SerializerBase {
 	/// </summary>
 	public void RegisterObject<T>(object value, T typeId) where T : IConvertible {
 		int id = typeId.ToInt32(CultureInfo.CurrentCulture);
-		this.objects.Add(new BinarySettingsReader.ObjectReference(value, id));
+		this.objects.Add(new ObjectReference(value, id));
 	}
 	/// <summary>
 	/// Scans forward from the current position through sibling records and skips the ones that
@@ -287,7 +287,7 @@ public sealed class BinarySettingsReader : SerializerBase {
 		if ((uint)index >= (uint)this.objects.Count) {
 			throw new CorruptDataException();
 		}
-		BinarySettingsReader.ObjectReference reference = this.objects[index];
+		ObjectReference reference = this.objects[index];
 		if (typeId != reference.TypeId) {
 			throw new CorruptDataException();
 		}

@@ -35,22 +35,22 @@ namespace App.Core
 
 		public BinarySettingsWriter(Stream stream)
 		{
-			this.writer = new System.IO.BinaryWriter(stream);
+			this.writer = new BinaryWriter(stream);
 		}
 
 		/// <summary>
 		/// The index is the count before adding, so the first object gets 0. Registering the same
 		/// object twice throws, as Dictionary.Add does on a duplicate key.
 		/// </summary>
-		public void RegisterObject<T>(object value, T typeId) where T : System.IConvertible
+		public void RegisterObject<T>(object value, T typeId) where T : IConvertible
 		{
 			int count = this.objects.Count;
-			this.objects.Add(value, new BinarySettingsWriter.ObjectHandle(typeId.ToInt32(System.Globalization.CultureInfo.CurrentCulture), count));
+			this.objects.Add(value, new ObjectHandle(typeId.ToInt32(CultureInfo.CurrentCulture), count));
 		}
 
-		public void BeginRecord<T>(T recordId) where T : System.IConvertible
+		public void BeginRecord<T>(T recordId) where T : IConvertible
 		{
-			RecordWriter record = new RecordWriter(recordId.ToInt32(System.Globalization.CultureInfo.CurrentCulture));
+			RecordWriter record = new RecordWriter(recordId.ToInt32(CultureInfo.CurrentCulture));
 			if (this.current != null)
 			{
 				this.current.AddChild(record);
@@ -70,7 +70,7 @@ namespace App.Core
 				this.WriteBool((bool)value);
 				return;
 			}
-			if (!(value is int) && !(value is System.Enum))
+			if (!(value is int) && !(value is Enum))
 			{
 				if (value is uint)
 				{
@@ -102,14 +102,14 @@ namespace App.Core
 					this.WriteFloat3((Float3Value)value);
 					return;
 				}
-				if (value is System.DateTime)
+				if (value is DateTime)
 				{
-					this.WriteDateTime((System.DateTime)value);
+					this.WriteDateTime((DateTime)value);
 					return;
 				}
-				if (value is System.Drawing.Color)
+				if (value is Color)
 				{
-					this.WriteColor((System.Drawing.Color)value);
+					this.WriteColor((Color)value);
 					return;
 				}
 				if (value is PackedColor)
@@ -117,14 +117,14 @@ namespace App.Core
 					this.WriteHsvColor((PackedColor)value);
 					return;
 				}
-				if (value is System.Drawing.Font)
+				if (value is Font)
 				{
-					this.WriteFont((System.Drawing.Font)value);
+					this.WriteFont((Font)value);
 					return;
 				}
-				if (value is System.Guid)
+				if (value is Guid)
 				{
-					this.WriteGuid((System.Guid)value);
+					this.WriteGuid((Guid)value);
 					return;
 				}
 				if (value is byte[])
@@ -183,7 +183,7 @@ namespace App.Core
 		/// <summary>
 		/// Split into 32-bit halves, low first, e.g. 0x100000002 writes 2 then 1.
 		/// </summary>
-		public void WriteDateTime(System.DateTime value)
+		public void WriteDateTime(DateTime value)
 		{
 			long fileTimeUtc = value.ToFileTimeUtc();
 			int low = (int)(fileTimeUtc & 0xFFFFFFFFL);
@@ -195,7 +195,7 @@ namespace App.Core
 		/// <summary>
 		/// Writes a flag, then either the name or the ARGB int, as ReadColor expects.
 		/// </summary>
-		public void WriteColor(System.Drawing.Color value)
+		public void WriteColor(Color value)
 		{
 			bool isNamedColor = value.IsNamedColor;
 			this.WriteBool(isNamedColor);
@@ -215,13 +215,13 @@ namespace App.Core
 		/// <summary>
 		/// Only name and size are stored. Style and unit are not.
 		/// </summary>
-		public void WriteFont(System.Drawing.Font value)
+		public void WriteFont(Font value)
 		{
 			this.WriteString(value.Name);
 			this.WriteFloat(value.Size);
 		}
 
-		public void WriteGuid(System.Guid value)
+		public void WriteGuid(Guid value)
 		{
 			this.current.WriteBytes(value.ToByteArray());
 		}
@@ -240,7 +240,7 @@ namespace App.Core
 		{
 			if (value != null)
 			{
-				BinarySettingsWriter.ObjectHandle handle = this.objects[value];
+				ObjectHandle handle = this.objects[value];
 				this.current.WriteInt(handle.TypeId);
 				this.current.WriteInt(handle.Index);
 				return;
@@ -257,7 +257,7 @@ namespace App.Core
 		/// <summary>
 		/// The BinaryWriter is passed on only when the outermost record ends.
 		/// </summary>
-		public void EndRecord<T>(T recordId) where T : System.IConvertible
+		public void EndRecord<T>(T recordId) where T : IConvertible
 		{
 			this.current.End();
 			if (this.openRecords.Count == 1)

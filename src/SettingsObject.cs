@@ -12,12 +12,12 @@ namespace App.Core
 		/// </summary>
 		public virtual void Apply(BinarySettingsReader reader)
 		{
-			for (int i = 0; i < base.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Length; i++)
+			for (int i = 0; i < GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Length; i++)
 			{
-				PropertyInfo property = base.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)[i];
-				if (System.Attribute.GetCustomAttribute(property, typeof(NonPersistentAttribute)) == null)
+				PropertyInfo property = GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)[i];
+				if (Attribute.GetCustomAttribute(property, typeof(NonPersistentAttribute)) == null)
 				{
-					SettingNameAttribute idAttribute = (SettingNameAttribute)System.Attribute.GetCustomAttribute(property, typeof(SettingNameAttribute));
+					SettingNameAttribute idAttribute = (SettingNameAttribute)Attribute.GetCustomAttribute(property, typeof(SettingNameAttribute));
 					int id = KeyHash.Hash(idAttribute.Name);
 					if (reader.SeekRecord(id, ReadMode.Optional))
 					{
@@ -29,7 +29,7 @@ namespace App.Core
 					}
 					else
 					{
-						FallbackValueAttribute fallback = (FallbackValueAttribute)System.Attribute.GetCustomAttribute(property, typeof(FallbackValueAttribute));
+						FallbackValueAttribute fallback = (FallbackValueAttribute)Attribute.GetCustomAttribute(property, typeof(FallbackValueAttribute));
 						if (fallback != null)
 						{
 							property.SetValue(this, fallback.DefaultValue);
@@ -44,12 +44,12 @@ namespace App.Core
 		/// </summary>
 		public virtual void Handle(BinarySettingsWriter writer)
 		{
-			for (int i = 0; i < base.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Length; i++)
+			for (int i = 0; i < GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Length; i++)
 			{
-				PropertyInfo property = base.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)[i];
-				if (System.Attribute.GetCustomAttribute(property, typeof(NonPersistentAttribute)) == null)
+				PropertyInfo property = GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)[i];
+				if (Attribute.GetCustomAttribute(property, typeof(NonPersistentAttribute)) == null)
 				{
-					SettingNameAttribute idAttribute = (SettingNameAttribute)System.Attribute.GetCustomAttribute(property, typeof(SettingNameAttribute));
+					SettingNameAttribute idAttribute = (SettingNameAttribute)Attribute.GetCustomAttribute(property, typeof(SettingNameAttribute));
 					int id = KeyHash.Hash(idAttribute.Name);
                     using (RecordScope.BeginWrite(writer, id))
                     {

@@ -72,7 +72,7 @@ namespace App.Core
                 // Expects three semicolon-separated floats in the current culture, e.g. "1;2.5;3"
                 // gives (1, 2.5, 3). Extra parts are ignored; fewer than three, or a missing
                 // value, ends in the catch and returns the default.
-                List<float> source = arg.Split(new char[] { ';' }).Select(new Func<string, float>(float.Parse) ).ToList<float>();
+                List<float> source = arg.Split(new char[] { ';' }).Select(float.Parse).ToList();
                 return new Float3Value(source[0], source[1], source[2]);
             }
             catch (Exception) { return defaultValue; }
@@ -84,7 +84,7 @@ namespace App.Core
             try
             {
                 // Uses the same format as ReadPoint3D.
-                List<float> source = arg.Split(new char[] { ';' }).Select(new Func<string, float>(float.Parse) ).ToList<float>();
+                List<float> source = arg.Split(new char[] { ';' }).Select(float.Parse).ToList();
                 return new PackedColor(source[0], source[1], source[2]);
             }
             catch (Exception) { return defaultValue; }
@@ -131,7 +131,7 @@ namespace App.Core
 			return "";
 		}
     }
-	public sealed class SettingNameAttribute : System.Attribute
+	public sealed class SettingNameAttribute : Attribute
 	{
 		public string Name { get; private set; }
 		public SettingNameAttribute(string name)
