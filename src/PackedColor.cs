@@ -126,7 +126,7 @@ namespace App.Core
 		{
 			var rounded = (int)((value * 255f) + 0.5f);
 
-			return (uint)Math.Min(Math.Max(rounded, 0), 255);
+			return (uint)ClampUtils.Clamp(rounded, 0, 255);
 		}
 
 		private static float ToFloat(uint value)
