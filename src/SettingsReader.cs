@@ -119,7 +119,7 @@ namespace App.Core
             return result;
         }
 
-		private string GetDescription(MemberInfo member)
+		internal static string GetDescription(MemberInfo member)
 		{
 			// Only DescriptionAttributes declared on the member itself count, and only the first
 			// is used.

@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Reflection;
 
 namespace App.Core
@@ -12,12 +11,7 @@ namespace App.Core
 		public static string GetDescription<T>(T value)
 		{
 			FieldInfo field = typeof(T).GetField(value.ToString());
-			object[] attributes = field.GetCustomAttributes(typeof(DescriptionAttribute), false);
-			if (attributes.Length != 0)
-			{
-				return ((DescriptionAttribute)attributes[0]).Description;
-			}
-			return "";
+			return SettingsReader.GetDescription(field);
 		}
 	}
 }
